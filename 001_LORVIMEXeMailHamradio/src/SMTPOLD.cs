@@ -1,0 +1,8 @@
+using System.Net.Mail;
+
+namespace LORVIMEX.eMail.Hamradio
+{
+    public class SMTPOLD
+    {
+    }
+}

@@ -1,0 +1,52 @@
+namespace QrzLookup.Properties {
+    
+    
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "16.8.1.0")]
+    internal sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase {
+        
+        private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
+
+        public static Settings Default {
+            get {
+                return defaultInstance;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://www.qrz.com/xml")]
+        public string QRZ_LOOKUP_URL {
+            get {
+                return ((string)(this["QRZ_LOOKUP_URL"]));
+            }
+            set {
+                this["QRZ_LOOKUP_URL"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string QRZ_LOOKUP_PW {
+            get {
+                return ((string)(this["QRZ_LOOKUP_PW"]));
+            }
+            set {
+                this["QRZ_LOOKUP_PW"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string QRZ_LOOKUP_ID {
+            get {
+                return ((string)(this["QRZ_LOOKUP_ID"]));
+            }
+            set {
+                this["QRZ_LOOKUP_ID"] = value;
+            }
+        }
+    }
+}
