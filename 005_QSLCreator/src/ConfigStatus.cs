@@ -16,7 +16,7 @@ namespace QSLCreator
         public string msg;
         public bool err;
         public bool gen;
-        public ConfigStatusMessage(string Msg, bool Error, bool genmsg)
+        public ConfigStatusMessage(string Msg, bool Error = false, bool genmsg = false)
         {
             msg = Msg;
             err = Error;

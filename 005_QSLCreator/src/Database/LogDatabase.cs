@@ -4,7 +4,7 @@ using MySql.Data.MySqlClient;
 using LORVIMEX.Adif.HamRadio;
 using LORVIMEX.Common.Hamradio;
 using LORVIMEX.OnlineLogs.Hamradio.QRZ;
-using QslCreator.Common.EventObject;
+using LogEventArgs = QslCreator.Common.EventObject.LogEventArgs;
 using QslCreator.Configuration;
 using System;
 using System.Collections.Generic;

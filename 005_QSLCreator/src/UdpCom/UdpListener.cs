@@ -5,7 +5,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
-using QslCreator.Common.EventObject;
+using static QslCreator.Common.EventObject;
 
 namespace QslCreator.UdpCom
 {

@@ -10,6 +10,7 @@ using Color = System.Windows.Media.Color;
 using OpenFileDialog = Microsoft.Win32.OpenFileDialog;
 using LORVIMEX.Common.Hamradio;
 using QslCreator.Adif;
+using static QslCreator.Common.EventObject;
 using QslCreator.Configuration;
 
 

@@ -1,5 +1,5 @@
 using log4net;
-using QslCreator.Common.EventObject;
+using static QslCreator.Common.EventObject;
 using QslCreator.Configuration;
 using QslCreator.UdpCom;
 using QSLCreator;

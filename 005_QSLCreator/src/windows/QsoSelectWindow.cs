@@ -1,5 +1,6 @@
 using LORVIMEX.Common.Hamradio.Windows;
 using QslCreator.Adif;
+using static QslCreator.Common.EventObject;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,7 +1,7 @@
 using AdifExtender.Configuration;
 
 using AdifExtender.Process;
-using AdifExtender.Process.ProcessObjects;
+using static AdifExtender.Process.ProcessObjects;
 
 using log4net;
 

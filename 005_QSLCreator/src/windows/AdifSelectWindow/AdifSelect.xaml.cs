@@ -1,4 +1,5 @@
 using QslCreator.Adif;
+using static QslCreator.Common.EventObject;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
