@@ -1,0 +1,44 @@
+#!/usr/bin/python3
+"""Stand-in for the SMTP server the QSL e-mails go through (aiosmtpd, Debian's python3-aiosmtpd).
+
+Offers AUTH PLAIN and LOGIN without TLS, accepts only the user and password it was started
+with, and stores every message it accepts as an .eml file in the store folder, so a run can
+read what was sent, attachments included.
+usage: smtp_server.py HOST PORT USER PASSWORD STORE_DIR
+"""
+import os
+import sys
+import time
+import itertools
+from aiosmtpd.controller import Controller
+from aiosmtpd.smtp import AuthResult, LoginPassword
+
+HOST, PORT, USER, PASSWORD, STORE = sys.argv[1], int(sys.argv[2]), sys.argv[3], sys.argv[4], sys.argv[5]
+COUNTER = itertools.count(1)
+
+
+def authenticator(server, session, envelope, mechanism, auth_data):
+    ok = isinstance(auth_data, LoginPassword) and \
+        auth_data.login.decode() == USER and auth_data.password.decode() == PASSWORD
+    # handled=False lets the server answer 535 itself on a refusal
+    return AuthResult(success=ok, handled=False)
+
+
+class Store:
+    async def handle_DATA(self, server, session, envelope):
+        name = "%d_%04d.eml" % (int(time.time() * 1000), next(COUNTER))
+        with open(os.path.join(STORE, name), "wb") as f:
+            f.write(envelope.original_content or envelope.content)
+        return "250 Message accepted for delivery"
+
+
+if __name__ == "__main__":
+    os.makedirs(STORE, exist_ok=True)
+    controller = Controller(Store(), hostname=HOST, port=PORT, authenticator=authenticator,
+                            auth_required=True, auth_require_tls=False)
+    controller.start()
+    try:
+        while True:
+            time.sleep(3600)
+    finally:
+        controller.stop()
