@@ -2,8 +2,8 @@
 """Stand-in for the SMTP server the QSL e-mails go through (aiosmtpd, Debian's python3-aiosmtpd).
 
 Offers AUTH PLAIN and LOGIN without TLS, accepts only the user and password it was started
-with, and stores every message it accepts as an .eml file in the store folder, so a run can
-read what was sent, attachments included.
+with, and stores every message it accepts as an .eml file in the store folder, its envelope recipients
+in an X-Envelope-To header, so a run can read what was sent, to whom, attachments included.
 usage: smtp_server.py HOST PORT USER PASSWORD STORE_DIR
 """
 import os
@@ -28,6 +28,8 @@ class Store:
     async def handle_DATA(self, server, session, envelope):
         name = "%d_%04d.eml" % (int(time.time() * 1000), next(COUNTER))
         with open(os.path.join(STORE, name), "wb") as f:
+            # the envelope's recipients, Bcc included, go first as a header of their own
+            f.write(("X-Envelope-To: %s\r\n" % ", ".join(envelope.rcpt_tos)).encode())
             f.write(envelope.original_content or envelope.content)
         return "250 Message accepted for delivery"
 

@@ -21,8 +21,12 @@ namespace LORVIMEX.Common.Hamradio
         public float Freq_rx { get; set; }
         public string Mode { get; set; }
         public string SubMode { get; set; }
-        public string Prop_mode { get; set; }
-        public string Sat_Name { get; set; }
+        /// <summary>
+        /// "" for a contact without propagation mode or satellite: the card and the mail
+        /// compare both, and not every logbook has them.
+        /// </summary>
+        public string Prop_mode { get; set; } = "";
+        public string Sat_Name { get; set; } = "";
         public string EmailAddressTo { get; set; }
     }
 }

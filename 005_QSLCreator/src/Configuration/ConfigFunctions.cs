@@ -52,6 +52,7 @@ namespace QslCreator.Configuration
                 DecryptedQrz = PasswordCrypt.Decrypt(retobj.QRZ_LOOKUP_PW);
                 retobj.QRZ_LOOKUP_PW = DecryptedQrz;
 
+                retobj.QRZCQ_LOOKUP_PW = PasswordCrypt.Decrypt(retobj.QRZCQ_LOOKUP_PW);
                 string mariaDbPassword = PasswordCrypt.Decrypt(retobj.MariaDatabasePassword);
                 retobj.MariaDatabasePassword = mariaDbPassword;
             }

@@ -75,7 +75,7 @@ namespace QslCreator.Database
         /// only shows rows still at 'N', so once a row is set to anything else it drops out of
         /// every count and select built on QSLOverview.
         /// </summary>
-        private string SQLite_Create_View1 = "CREATE VIEW `QSLOverview` AS SELECT LOG.CALL, LOG.TS, LOG.Mode,LOG.Freq,LOG.SNT,LOG.BAND,LOG.Operator, QSL.COL_EMAIL, QSL.COL_QSL_SENT, QSL.COL_QSL_SENT_VIA FROM DXLOG AS LOG JOIN DXQSL AS QSL WHERE (LOG.CALL=QSL.CALL AND LOG.TS=QSL.TS) AND QSL.COL_QSL_SENT=\"N\"";
+        private string SQLite_Create_View1 = "CREATE VIEW `QSLOverview` AS SELECT LOG.CALL, LOG.TS, LOG.Mode,LOG.Freq,LOG.SNT,LOG.RCV,LOG.BAND,LOG.Operator,LOG.Name AS COL_NAME, QSL.COL_EMAIL, QSL.COL_QSL_SENT, QSL.COL_QSL_SENT_VIA FROM DXLOG AS LOG JOIN DXQSL AS QSL WHERE (LOG.CALL=QSL.CALL AND LOG.TS=QSL.TS) AND QSL.COL_QSL_SENT=\"N\"";
 
         /// <summary>
         /// This is an anti-join. It lists DXLOG contacts that have no DXQSL row yet; those are the
@@ -861,7 +861,7 @@ namespace QslCreator.Database
             using (_sqlite_connection = new SQLiteConnection(_connString))
             {
                 _sqlite_connection.Open();
-                var cmd = new SQLiteCommand(SQL_updateFullnameByID + "@name " + SQL_SQLite_PrimaryKey1 + "@ts " + SQL_SQLite_PrimaryKey2 + "@call", _sqlite_connection);
+                var cmd = new SQLiteCommand("UPDATE DXLOG SET Name =@name WHERE DXLOG.TS =@ts AND DXLOG.CALL =@call", _sqlite_connection);
                 cmd.Parameters.AddWithValue("@name", fullname);
                 cmd.Parameters.AddWithValue("@ts", key.ID);
                 cmd.Parameters.AddWithValue("@call", key.REF);
@@ -883,6 +883,10 @@ namespace QslCreator.Database
 
             // need to get N1MM qso data , check table and sync the events the user is looking for
             SyncN1MMLogEntries();
+
+            // As in the LOG4OM versions, the lookups are collected first and written only after
+            // the reader has released the file.
+            List<ToProcessListItem> newdata = new List<ToProcessListItem>();
 
             try
             {
@@ -914,9 +918,14 @@ namespace QslCreator.Database
                                 REF = callsign
                             };
 
-                            UpdateEmailAddressById(r, email);
+                            r.INFO = email;
+                            newdata.Add(r);
                         }
                     }
+                }
+                foreach (ToProcessListItem row in newdata)
+                {
+                    UpdateEmailAddressById(row, row.INFO);
                 }
             }
             catch (Exception e)
@@ -940,6 +949,10 @@ namespace QslCreator.Database
 
             // need to get N1MM qso data , check table and sync the events the user is looking for
             SyncN1MMLogEntries();
+
+            // As in the LOG4OM versions, the lookups are collected first and written only after
+            // the reader has released the file.
+            List<ToProcessListItem> newdata = new List<ToProcessListItem>();
 
             try
             {
@@ -968,9 +981,14 @@ namespace QslCreator.Database
                                 REF = callsign
                             };
 
-                            UpdateFullNameById(r, fullname);
+                            r.INFO = fullname;
+                            newdata.Add(r);
                         }
                     }
+                }
+                foreach (ToProcessListItem row in newdata)
+                {
+                    UpdateFullNameById(row, row.INFO);
                 }
             }
             catch (Exception e)
@@ -1479,7 +1497,7 @@ namespace QslCreator.Database
                                 ToProcessListItem itemP = new ToProcessListItem
                                 {
                                     ID = _properties.DateQso.ToString("yyyy-MM-dd HH:mm:ss"),
-                                    REF = "",
+                                    REF = mycall,
                                     INFO = "SKIPPED",
                                     WasSent = false
                                 };
