@@ -1110,6 +1110,8 @@ namespace QslCreator.Database
                     {
                         rc = true;
                     }
+                    // An open reader would keep the file locked against the writes that follow.
+                    reader.Close();
                 }
             }
             catch (Exception)
@@ -1143,6 +1145,8 @@ namespace QslCreator.Database
                     {
                         rc = true;
                     }
+                    // An open reader would keep the file locked against the writes that follow.
+                    reader.Close();
                 }
             }
             catch (Exception)
