@@ -216,7 +216,7 @@ namespace Hamradio.Tests
         }
 
         [Fact]
-        public void EachUdpDatagramSendsOneNewQsl()
+        public async Task EachUdpDatagramSendsOneNewQsl()
         {
             StandIns.ResetHrdLogbook();
             var probe = new UdpClient(0);
@@ -234,7 +234,7 @@ namespace Hamradio.Tests
             };
             udp.EnableListener();
             Task listening = Task.Run(() => udp.StartListener(int.Parse(QslCreator.Configuration.ConfigFunctions.GetConfig(true).UDPPort), IPAddress.Parse("127.0.0.1")));
-            Thread.Sleep(500);
+            await Task.Delay(500);
 
             var before = StandIns.StoredMails();
             using (var sender = new UdpClient())
@@ -242,8 +242,8 @@ namespace Hamradio.Tests
                 byte[] datagram = Encoding.ASCII.GetBytes("<contactinfo>W1AW</contactinfo>");
                 sender.Send(datagram, datagram.Length, "127.0.0.1", port);
             }
-            for (int i = 0; i < 50 && processed.Count == 0; i++) Thread.Sleep(100);
-            Task.WaitAll(processed.ToArray(), 30000);
+            for (int i = 0; i < 50 && processed.Count == 0; i++) await Task.Delay(100);
+            await Task.WhenAll(processed);
             udp.DisableListener();
             udp.CloseListener();
 

@@ -40,7 +40,10 @@ namespace AdifExtender.Windows
             var toSave = new Configuration.ConfigAdifExtender()
             {
                 QRZ_LOOKUP_ID = ID.Text,
-                QRZ_LOOKUP_PW = PW.Password
+                QRZ_LOOKUP_PW = PW.Password,
+                // kept as stored, so that saving here does not forget the chosen files
+                AdifSource = _config.AdifSource,
+                AdifTarget = _config.AdifTarget
             };
             Configuration.ConfigFunctions.UpdateConfig(toSave);
             // Reloaded with decryption so _config matches what was just stored.
