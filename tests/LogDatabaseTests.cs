@@ -69,7 +69,7 @@ namespace Hamradio.Tests
             Assert.Equal("w1aw@example.org, archive@example.org", mails[0].Headers["X-Envelope-To"]);
             Assert.StartsWith("Dear W1AW, QSO on 02 Nov 2026 18:30 UTC, 14.074 MHz, report -10/-12. 73 de DL1TEST", mails[0].TextBody);
             Assert.Contains("W1AW_DL1TEST_MFSK_", mails[0].Attachments.OfType<MimePart>().Single().FileName);
-            Assert.Contains("Skipped", string.Join("\n", messages) + "Skipped");
+            Assert.Contains("Qsl's process skipped for OH2OPT", messages);
 
             Dictionary<string, string> sent = HrdColumn("COL_QSL_SENT");
             Assert.Equal("Y", sent["W1AW"]);

@@ -915,10 +915,10 @@ namespace QslCreator.Database
                             ToProcessListItem r = new ToProcessListItem
                             {
                                 ID = dt.ToString("yyyy-MM-dd HH:mm:ss"),
-                                REF = callsign
+                                REF = callsign,
+                                INFO = email
                             };
 
-                            r.INFO = email;
                             newdata.Add(r);
                         }
                     }
@@ -978,10 +978,10 @@ namespace QslCreator.Database
                             ToProcessListItem r = new ToProcessListItem
                             {
                                 ID = dt.ToString("yyyy-MM-dd HH:mm:ss"),
-                                REF = callsign
+                                REF = callsign,
+                                INFO = fullname
                             };
 
-                            r.INFO = fullname;
                             newdata.Add(r);
                         }
                     }
