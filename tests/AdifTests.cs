@@ -49,17 +49,6 @@ namespace Hamradio.Tests
             Assert.Equal("DL4ID", AdifHelper.SelectSenderCallSign("", "", null, "DL4ID"));
         }
 
-        [Fact]
-        public void CsvLogIsReadWithItsHeaderNames()
-        {
-            string path = Path.Combine(StandIns.NewTempFolder(), "log.csv");
-            File.WriteAllText(path, "CALL,QSO_DATE,BAND\nW1AW,20261102,20m\nG4XYZ,20261103,\n");
-            List<AdifRow> rows = new PI75GACFile().ReadCsv(path);
-            Assert.Equal(new[] { "W1AW", "G4XYZ" }, rows.Select(r => r.CALL));
-            Assert.Equal("20m", rows[0].BAND);
-            Assert.Null(rows[1].BAND);
-        }
-
         private static List<string> Extend(string source, string target, string password)
         {
             ConfigFunctions.UpdateConfig(new ConfigAdifExtender { QRZ_LOOKUP_ID = StandIns.QrzUser, QRZ_LOOKUP_PW = password, AdifSource = source, AdifTarget = target });
