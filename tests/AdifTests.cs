@@ -49,6 +49,21 @@ namespace Hamradio.Tests
             Assert.Equal("DL4ID", AdifHelper.SelectSenderCallSign("", "", null, "DL4ID"));
         }
 
+        [Fact]
+        public void AdifExtenderSettingsAreExportedWithTheirPasswordEncrypted()
+        {
+            ConfigFunctions.UpdateConfig(new ConfigAdifExtender { QRZ_LOOKUP_ID = StandIns.QrzUser, QRZ_LOOKUP_PW = StandIns.QrzPassword, AdifSource = "in.adi", AdifTarget = "out.adi" });
+            Assert.Equal(StandIns.QrzPassword, ConfigFunctions.GetConfig(true).QRZ_LOOKUP_PW);
+            Assert.NotEqual(StandIns.QrzPassword, ConfigFunctions.GetConfig(false).QRZ_LOOKUP_PW);
+
+            string file = Path.Combine(StandIns.NewTempFolder(), "adifextender.config");
+            ConfigFunctions.ExportSettings(file);
+            Assert.DoesNotContain(">" + StandIns.QrzPassword + "<", File.ReadAllText(file));
+            ConfigAdifExtender imported = ConfigFunctions.ImportSettings(file);
+            Assert.Equal(StandIns.QrzPassword, imported.QRZ_LOOKUP_PW);
+            Assert.Equal("out.adi", imported.AdifTarget);
+        }
+
         private static List<string> Extend(string source, string target, string password)
         {
             ConfigFunctions.UpdateConfig(new ConfigAdifExtender { QRZ_LOOKUP_ID = StandIns.QrzUser, QRZ_LOOKUP_PW = password, AdifSource = source, AdifTarget = target });
