@@ -78,7 +78,7 @@ namespace AdifExtender.Windows
 
         private void SettingsForm_FormClosed(object sender, EventArgs e)
         {
-
+            _config = ConfigFunctions.GetConfig(true);
         }
 
         private void About_Button_Click(object sender, RoutedEventArgs e)
