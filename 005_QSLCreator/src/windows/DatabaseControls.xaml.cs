@@ -23,7 +23,7 @@ namespace QslCreator.windows
 
 		private QSLCreator.ConfigQslCreator _config;
 		private readonly UdpListener _Udp = new UdpListener();
-		private readonly Database.LogDatabase db = new Database.LogDatabase();
+		private Database.LogDatabase db = new Database.LogDatabase();
 
 		/// <summary>
 		/// log4net is configured first so later log calls are written. The config must be loaded
@@ -55,7 +55,7 @@ namespace QslCreator.windows
 		{
 			SettingsWindow Form2 = new SettingsWindow();
 			// Subscribed before ShowDialog, which blocks until closing. The handler reloads the
-			// config and reapplies the screen rules.
+			// config and the logbook and reapplies the screen rules.
 			Form2.Closed += new System.EventHandler(SettingsForm_FormClosed);
 			Form2.Owner = Application.Current.MainWindow;
 			try
@@ -73,6 +73,7 @@ namespace QslCreator.windows
 		private void SettingsForm_FormClosed(object sender, EventArgs e)
 		{
 			this._config = ConfigFunctions.GetConfig(true);
+			this.db = new Database.LogDatabase();
 			ExecuteScreenLogic();
 		}
 
