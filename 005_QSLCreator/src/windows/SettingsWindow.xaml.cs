@@ -10,6 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using LORVIMEX.Common.Hamradio;
 using LORVIMEX.OnlineLogs.Hamradio.QRZ;
+using LORVIMEX.OnlineLogs.Hamradio.QrzCQ;
 using QSLCreator;
 using QSLCreator.Common;
 using QslCreator.Common;
@@ -383,7 +384,11 @@ namespace QslCreator.windows
 
         private void TestQrzcq_Click(object sender, RoutedEventArgs e)
         {
+            SaveValues();
 
+            var qrzcqAccess = new QrzCQCommunications(QRZCQUserID.Text, QRZCQPassword.Password);
+            var login = qrzcqAccess.DoLogin(QRZCQUserID.Text, QRZCQPassword.Password);
+            TestQrzcq.Foreground = new SolidColorBrush(login ? Colors.Green : Colors.Red);
         }
 
         private void TestEmail_Click(object sender, RoutedEventArgs e)
