@@ -80,6 +80,10 @@ namespace LORVIMEX.eMail.Hamradio
             {
                 using (SmtpClient emailClient = new SmtpClient())
                 {
+                    if (IgnoreSSLCertificateMismatch)
+                    {
+                        emailClient.ServerCertificateValidationCallback = (s, c, h, e) => CertificateValidationCallback(s, c, h, e);
+                    }
                     switch (smtpType)
                     {
                         case SMTPSystemType.GMAIL: emailClient.Connect(Host, Port, MailKit.Security.SecureSocketOptions.StartTls);
@@ -97,10 +101,6 @@ namespace LORVIMEX.eMail.Hamradio
                                 emailClient.Connect(Host, Port, MailKit.Security.SecureSocketOptions.None);
                             }
                             break;
-                    }
-                    if (IgnoreSSLCertificateMismatch)
-                    {
-                        emailClient.ServerCertificateValidationCallback = (s, c, h, e) => CertificateValidationCallback(s, c, h, e);
                     }
                     emailClient.Authenticate(username, pw);
                     emailClient.Send(mailMSG);
