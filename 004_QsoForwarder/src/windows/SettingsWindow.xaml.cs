@@ -94,6 +94,13 @@ namespace QsoForwarder.windows
                 newConfig.EQSL_QSLMSG = EQSL_QSLMSG.Text;
                 newConfig.TryParseOnForward1 = (bool)forward1Parse.IsChecked;
                 newConfig.TraceLevel = ConvertStringToInt(tracelevel);
+                // The gateways are not on the form: they are kept as stored.
+                newConfig.listen_on_port_gateway1 = _Config.listen_on_port_gateway1;
+                newConfig.listen_on_port_gateway1_PORT = _Config.listen_on_port_gateway1_PORT;
+                newConfig.listen_on_port_gateway1_Type = _Config.listen_on_port_gateway1_Type;
+                newConfig.listen_on_port_gateway2 = _Config.listen_on_port_gateway2;
+                newConfig.listen_on_port_gateway2_PORT = _Config.listen_on_port_gateway2_PORT;
+                newConfig.listen_on_port_gateway2_Type = _Config.listen_on_port_gateway2_Type;
                 ConfigFunctions.UpdateConfig(newConfig);
             }
             catch (Exception exc)
@@ -140,6 +147,15 @@ namespace QsoForwarder.windows
                 _Config = ConfigFunctions.GetConfig();
                 ShowConfig();
             }
+        }
+
+        private void About_Button_Click(object sender, RoutedEventArgs e)
+        {
+            About about = new About
+            {
+                Owner = Application.Current.MainWindow
+            };
+            about.ShowDialog();
         }
 
         /// <summary>
