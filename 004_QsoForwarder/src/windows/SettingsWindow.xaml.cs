@@ -69,7 +69,9 @@ namespace QsoForwarder.windows
                 // Read before the config is built. With no item selected this throws, and the
                 // catch below leaves the stored settings unchanged.
                 string tracelevel = ((ComboBoxItem)traceLevel.SelectedItem).Uid;
-                ConfigQsoForwarder newConfig = new ConfigQsoForwarder();
+                // Starts from the stored values, so those the form does not show (the gateways)
+                // are kept.
+                ConfigQsoForwarder newConfig = ConfigFunctions.GetConfig();
                 newConfig.listen_on_port = ConvertStringToInt(listen_port.Text);
                 newConfig.QRZ_forward = (bool)QRZEnabled.IsChecked;
                 newConfig.QRZ_API_KEY = QRZAPIKEY.Text;
@@ -94,13 +96,6 @@ namespace QsoForwarder.windows
                 newConfig.EQSL_QSLMSG = EQSL_QSLMSG.Text;
                 newConfig.TryParseOnForward1 = (bool)forward1Parse.IsChecked;
                 newConfig.TraceLevel = ConvertStringToInt(tracelevel);
-                // The gateways are not on the form: they are kept as stored.
-                newConfig.listen_on_port_gateway1 = _Config.listen_on_port_gateway1;
-                newConfig.listen_on_port_gateway1_PORT = _Config.listen_on_port_gateway1_PORT;
-                newConfig.listen_on_port_gateway1_Type = _Config.listen_on_port_gateway1_Type;
-                newConfig.listen_on_port_gateway2 = _Config.listen_on_port_gateway2;
-                newConfig.listen_on_port_gateway2_PORT = _Config.listen_on_port_gateway2_PORT;
-                newConfig.listen_on_port_gateway2_Type = _Config.listen_on_port_gateway2_Type;
                 ConfigFunctions.UpdateConfig(newConfig);
             }
             catch (Exception exc)
