@@ -23,8 +23,8 @@ namespace LORVIMEX.Crypto.Hamradio
                 try
                 {
                     //TripleDES-Provider start
-                    TripleDESCryptoServiceProvider des = new TripleDESCryptoServiceProvider();
-                    MD5CryptoServiceProvider hashMD5 = new MD5CryptoServiceProvider();
+                    using TripleDESCryptoServiceProvider des = new TripleDESCryptoServiceProvider();
+                    using MD5CryptoServiceProvider hashMD5 = new MD5CryptoServiceProvider();
 
 
                     myKey = strKey;           
@@ -35,10 +35,10 @@ namespace LORVIMEX.Crypto.Hamradio
 
                     //set mode and values to be encrypted
                     des.Mode = CipherMode.ECB;
-                    myEncryptedData = ASCIIEncoding.ASCII.GetBytes(strToEncrypt);
+                    myEncryptedData = Encoding.UTF8.GetBytes(strToEncrypt);
 
                     //encrypt data, save to string
-                    ICryptoTransform encryptor = des.CreateEncryptor();
+                    using ICryptoTransform encryptor = des.CreateEncryptor();
                     byte[] encryptedBytes = encryptor.TransformFinalBlock(myEncryptedData, 0, myEncryptedData.Length);
 
                     strEncrypted = Convert.ToBase64String(encryptedBytes);
@@ -62,7 +62,6 @@ namespace LORVIMEX.Crypto.Hamradio
         }
         public static string Decrypt(string strEncrypted)
         {
-            TripleDESCryptoServiceProvider des;
             byte[] Results;
             String myKey;
             byte[] myEncryptedData;
@@ -72,8 +71,8 @@ namespace LORVIMEX.Crypto.Hamradio
                 try
                 {
                     //TripleDES-Provider start
-                    des = new TripleDESCryptoServiceProvider();
-                    MD5CryptoServiceProvider hashMD5 = new MD5CryptoServiceProvider();
+                    using TripleDESCryptoServiceProvider des = new TripleDESCryptoServiceProvider();
+                    using MD5CryptoServiceProvider hashMD5 = new MD5CryptoServiceProvider();
 
                     myKey = strKey;
                     
@@ -85,10 +84,10 @@ namespace LORVIMEX.Crypto.Hamradio
                     des.Mode = CipherMode.ECB;
                     myEncryptedData = Convert.FromBase64String(strEncrypted);
 
-                    //decrypt data, save to string, cleanup
-                    byte[] decryptedBytes = des.CreateDecryptor().TransformFinalBlock(myEncryptedData, 0, myEncryptedData.Length); //Returns the decrypted data
-                    string decryptedString = ASCIIEncoding.ASCII.GetString(decryptedBytes);
-                    des = null;
+                    //decrypt data, save to string; the providers and the transform are released on return
+                    using ICryptoTransform decryptor = des.CreateDecryptor();
+                    byte[] decryptedBytes = decryptor.TransformFinalBlock(myEncryptedData, 0, myEncryptedData.Length); //Returns the decrypted data
+                    string decryptedString = Encoding.UTF8.GetString(decryptedBytes);
 
                     return decryptedString;
                 }
