@@ -72,5 +72,9 @@ fi
 if ! port_open 2525; then
   setsid /usr/bin/python3 "$here/smtp_server.py" 127.0.0.1 2525 hamradio smtppass "$state/mail" >"$state/smtp.log" 2>&1 < /dev/null &
 fi
-wait_port 443 && wait_port 80 && wait_port 2525
-echo "stand-ins ready: QRZ/QRZCQ https :443, hamtools http :80, SMTP 127.0.0.1:2525 (mail in $state/mail), MariaDB HRD :3306"
+# the same SMTP server with STARTTLS, its certificate naming the QRZ hosts and not 127.0.0.1
+if ! port_open 2526; then
+  setsid /usr/bin/python3 "$here/smtp_server.py" 127.0.0.1 2526 hamradio smtppass "$state/mail" "$state/server.crt" "$state/server.key" >"$state/smtp-tls.log" 2>&1 < /dev/null &
+fi
+wait_port 443 && wait_port 80 && wait_port 2525 && wait_port 2526
+echo "stand-ins ready: QRZ/QRZCQ https :443, hamtools http :80, SMTP 127.0.0.1:2525 (STARTTLS :2526, mail in $state/mail), MariaDB HRD :3306"

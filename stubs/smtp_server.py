@@ -1,12 +1,13 @@
 #!/usr/bin/python3
 """Stand-in for the SMTP server the QSL e-mails go through (aiosmtpd, Debian's python3-aiosmtpd).
 
-Offers AUTH PLAIN and LOGIN without TLS, accepts only the user and password it was started
-with, and stores every message it accepts as an .eml file in the store folder, its envelope recipients
+Offers AUTH PLAIN and LOGIN without TLS (and STARTTLS when started with a certificate and its
+key), accepts only the user and password it was started with, and stores every message it accepts as an .eml file in the store folder, its envelope recipients
 in an X-Envelope-To header, so a run can read what was sent, to whom, attachments included.
-usage: smtp_server.py HOST PORT USER PASSWORD STORE_DIR
+usage: smtp_server.py HOST PORT USER PASSWORD STORE_DIR [CERT KEY]
 """
 import os
+import ssl
 import sys
 import time
 import itertools
@@ -36,8 +37,12 @@ class Store:
 
 if __name__ == "__main__":
     os.makedirs(STORE, exist_ok=True)
+    tls = None
+    if len(sys.argv) > 7:
+        tls = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
+        tls.load_cert_chain(sys.argv[6], sys.argv[7])
     controller = Controller(Store(), hostname=HOST, port=PORT, authenticator=authenticator,
-                            auth_required=True, auth_require_tls=False)
+                            auth_required=True, auth_require_tls=False, tls_context=tls)
     controller.start()
     try:
         while True:

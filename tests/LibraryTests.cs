@@ -42,6 +42,10 @@ namespace Hamradio.Tests
             MimeMessage stored = StandIns.MailsSince(before).Single();
             Assert.Equal("eQSL", stored.Subject);
             Assert.Equal("card.jpg", stored.Attachments.OfType<MimePart>().Single().FileName);
+
+            // a certificate that does not match the host is accepted only when asked to ignore it
+            Assert.False(kit.SentEmail(message, StandIns.SmtpHost, StandIns.SmtpTlsPort, StandIns.SmtpUser, StandIns.SmtpPassword, true, SMTPSystemType.GenSMTP, false));
+            Assert.True(kit.SentEmail(message, StandIns.SmtpHost, StandIns.SmtpTlsPort, StandIns.SmtpUser, StandIns.SmtpPassword, true, SMTPSystemType.GenSMTP, true));
         }
 
         [Fact]

@@ -23,6 +23,8 @@ namespace Hamradio.Tests
         public const string QrzPassword = "secret";
         public const string SmtpHost = "127.0.0.1";
         public const int SmtpPort = 2525;
+        /// <summary>The same server with STARTTLS; its certificate names other hosts.</summary>
+        public const int SmtpTlsPort = 2526;
         public const string SmtpUser = "hamradio";
         public const string SmtpPassword = "smtppass";
         public const string MailStore = "/var/lib/hamradio-stubs/mail";

@@ -22,8 +22,8 @@ namespace LORVIMEX.eMail.Hamradio
             {
                 BodyBuilder bodyBuilder = new BodyBuilder
                 {
-                    TextBody = eMailobj.Body,
-                    HtmlBody = eMailobj.Body
+                    TextBody = eMailobj.IsBodyHtml ? null : eMailobj.Body,
+                    HtmlBody = eMailobj.IsBodyHtml ? eMailobj.Body : null
                 };
                 if (eMailobj.MailAttachmentsPaths != null)
                 {
