@@ -82,6 +82,9 @@ namespace Hamradio.Tests
             bad.Login();
             Assert.False(bad.IsOnline);
             Assert.Equal(QrzSession.Noaf, bad.GetQrzEmail("W1AW"));
+
+            // characters that the query string itself uses still reach the service as typed
+            Assert.True(new QrzSession().DoLogin("DL2AMP", "a&b;c+d"));
         }
 
         [Fact]
@@ -119,6 +122,7 @@ namespace Hamradio.Tests
             var bad = new QrzCQCommunications(StandIns.QrzUser, "wrong");
             bad.Login();
             Assert.False(bad.IsOnline);
+            Assert.True(bad.DoLogin("DL2AMP", "a&b;c+d"));
         }
     }
 }

@@ -119,9 +119,8 @@ namespace LORVIMEX.OnlineLogs.Hamradio.QRZ
         /// </summary>
         public bool DoLogin(string id, string pw)
         {
-            // The credentials go into the query string unencoded, so characters such as ';' or '&'
-            // change the request.
-            string newurl = this.Dburl + "?username=" + id + ";password=" + pw;
+            // Each credential is URL-encoded, so characters such as ';', '&' or '+' stay part of it.
+            string newurl = this.Dburl + "?username=" + Uri.EscapeDataString(id) + ";password=" + Uri.EscapeDataString(pw);
             DataRow belowr = this.GetQrzSession(newurl);
 
             if (belowr != null)
@@ -142,11 +141,11 @@ namespace LORVIMEX.OnlineLogs.Hamradio.QRZ
             DataSet data = new DataSet("QData");
             data.Clear();
 
-            WebClient client = new WebClient();
+            using WebClient client = new WebClient();
             DataRow xr = null;
             try
             {
-                Stream strm = client.OpenRead(url);
+                using Stream strm = client.OpenRead(url);
 
                 data.ReadXml(strm, XmlReadMode.InferSchema);
                 if (strm != null) strm.Close();
@@ -178,13 +177,13 @@ namespace LORVIMEX.OnlineLogs.Hamradio.QRZ
             DataSet data = new DataSet("QData");
             data.Clear();
 
-            WebClient client = new WebClient();
+            using WebClient client = new WebClient();
             string urlBase = QrzBaseUrl;
             string url = urlBase + "?s=" + xmlSession + ";callsign=" + cs;
             QrzRecord record = new QrzRecord();
             try
             {
-                Stream strm = client.OpenRead(url);
+                using Stream strm = client.OpenRead(url);
                 data.ReadXml(strm, XmlReadMode.InferSchema);
                 if (strm != null) strm.Close();
 

@@ -34,8 +34,8 @@ namespace LORVIMEX.OnlineLogs.Hamradio.QrzCQ
 
         public bool DoLogin(string id, string pw)
         {
-            // Credentials are appended unencoded to the query string.
-            DataRow belowr = QrzCQCommunications.GetQrzCqSession(QrzCQCommunications.QrzCQBaseUrl + "?username=" + id + ";password=" + pw);
+            // Each credential is URL-encoded, so characters such as ';', '&' or '#' stay part of it.
+            DataRow belowr = QrzCQCommunications.GetQrzCqSession(QrzCQCommunications.QrzCQBaseUrl + "?username=" + Uri.EscapeDataString(id) + ";password=" + Uri.EscapeDataString(pw));
 
             if (belowr != null)
             {
@@ -51,12 +51,12 @@ namespace LORVIMEX.OnlineLogs.Hamradio.QrzCQ
         {
             DataSet data = new DataSet("QData");
             data.Clear();
-            WebClient client = new WebClient();
+            using WebClient client = new WebClient();
             DataRow xr = null;
 
             try
             {
-                Stream strm = client.OpenRead(url);
+                using Stream strm = client.OpenRead(url);
                 data.ReadXml(strm, XmlReadMode.InferSchema);
                 if (strm != null) strm.Close();
 
@@ -108,12 +108,12 @@ namespace LORVIMEX.OnlineLogs.Hamradio.QrzCQ
         {
             DataSet data = new DataSet("QData");
             data.Clear();
-            WebClient client = new WebClient();
+            using WebClient client = new WebClient();
             string url = QrzCQCommunications.QrzCQBaseUrl + "?s=" + xmlSession + ";callsign=" + cs;
             QrzCQCommunications.QrzCqRecord record = new QrzCQCommunications.QrzCqRecord();
             try
             {
-                Stream strm = client.OpenRead(url);
+                using Stream strm = client.OpenRead(url);
                 data.ReadXml(strm, XmlReadMode.InferSchema);
                 if (strm != null) strm.Close();
 
