@@ -90,6 +90,8 @@ namespace QrzLookup
             windows.Settings settings = new windows.Settings(this);
 
             settings.ShowDialog();
+            // The next search logs in again, with what was saved there.
+            isOnline = false;
         }
 
         private void About_Button_Click(object sender, RoutedEventArgs e)
@@ -177,7 +179,7 @@ namespace QrzLookup
         private void GetCallSign(string cs)
         {
             // Login is attempted on the first search and retried on every search until it
-            // succeeds.
+            // succeeds, and again after a Not Found or a visit to Settings.
             if (!isOnline)
             {
                 isOnline = doLogin();
@@ -201,6 +203,8 @@ namespace QrzLookup
                     }
 
                     status.Content = "Not Found";
+                    // The session key may have expired: the next search logs in anew.
+                    isOnline = false;
                 }
                 else
                 {
@@ -218,7 +222,8 @@ namespace QrzLookup
 
 
         /// <summary>
-        /// Any failure here only disables distance; login still counts as successful.
+        /// Any failure here, an own call not found included, only disables distance; login still
+        /// counts as successful.
         /// </summary>
         public void GetMyLocation(string cs)
         {
@@ -227,7 +232,8 @@ namespace QrzLookup
                 QrzRecord data = qrzSession.GetRecord(xmlSession, cs);
                 myPosLat = data.latDbl;
                 myPosLon = data.lonDbl;
-                CanCalculateDistance = true;
+                // Without a position for the own call there is nothing to measure from.
+                CanCalculateDistance = data.Success;
             }
             catch (Exception)
             {

@@ -40,7 +40,11 @@ namespace QrzLookup.windows
 
             status.Content = msg;
 
-            Close();
+            // On an error the window stays open, so that its status can be read.
+            if (msg == "Config Updated")
+            {
+                Close();
+            }
         }
 
         private void LoadConfig()
