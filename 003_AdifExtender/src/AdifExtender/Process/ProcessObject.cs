@@ -157,7 +157,7 @@ namespace AdifExtender.Process
                     if (toProcessConfig.Update_Name == true)
                     {
                         String Name = record.fName + " " + record.lName;
-                        if (Name.Length > 0)
+                        if (Name.Trim().Length > 0)
                         {
                             row.NAME = Name;
                         }
@@ -181,9 +181,9 @@ namespace AdifExtender.Process
                         }
 
                         // Parts are joined with single spaces whether empty or not, e.g. "Main
-                        // St", "" and "12345" give "Main St  12345".
+                        // St", "" and "12345" give "Main St  12345"; spaces alone are no address.
                         String Adress = record.addr1 + " " + record.addr2 + " " + record.Zip;
-                        if (Adress.Length > 0)
+                        if (Adress.Trim().Length > 0)
                         {
                             row.ADDRESS = Adress;
                         }
