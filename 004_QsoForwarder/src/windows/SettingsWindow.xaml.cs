@@ -66,9 +66,9 @@ namespace QsoForwarder.windows
         {
             try
             {
-                // Read before the config is built. With no item selected this throws, and the
-                // catch below leaves the stored settings unchanged.
-                string tracelevel = ((ComboBoxItem)traceLevel.SelectedItem).Uid;
+                // Read before the config is built. With no item selected (a stored level other
+                // than 0, 1 or 2) the loaded level is kept.
+                string tracelevel = ((ComboBoxItem)traceLevel.SelectedItem)?.Uid ?? _Config.TraceLevel.ToString();
                 // Starts from the stored values, so those the form does not show (the gateways)
                 // are kept.
                 ConfigQsoForwarder newConfig = ConfigFunctions.GetConfig();
