@@ -29,6 +29,8 @@ namespace Hamradio.Tests
             Assert.True(OptOut.MustSkip("oh2opt", config));
             Assert.True(OptOut.MustSkip("K1IGN", config));
             Assert.False(OptOut.MustSkip("W1AW", config));
+            // a call that is only part of a listed one is not skipped
+            Assert.False(OptOut.MustSkip("OH2OP", config));
         }
 
         [Fact]
@@ -74,11 +76,16 @@ namespace Hamradio.Tests
         [Fact]
         public void SettingsCheckFailsOnAMissingImageAndAnUnreachableSmtpPort()
         {
-            QslCreatorSetup.Store("N1MM", c => { c.ImageFileName = "bg.jpg,missing.jpg"; c.SMTPMailPort = "1"; c.SQLiteDBPath = "/no/such/n1mm.s3db"; });
+            ConfigQslCreator config = QslCreatorSetup.Store("N1MM", c => { c.ImageFileName = "bg.jpg,missing.jpg,card.png"; c.SMTPMailPort = "1"; c.SQLiteDBPath = "/no/such/n1mm.s3db"; });
+            using (var png = new Bitmap(1700, 1300))
+            {
+                png.Save(config.BaseImageFilePath + @"\card.png", System.Drawing.Imaging.ImageFormat.Png);
+            }
             QSLCreator.ConfigStatus status = ConfigFunctions.IsConfigValid();
             Assert.False(status.isValid);
             List<string> errors = status.msgs.Where(m => m.err).Select(m => m.msg).ToList();
             Assert.Contains("File missing.jpg not found", errors);
+            Assert.Contains("Is not a jpg image", errors);
             Assert.Contains("SMTP Server IPAddress/Port can not be reached", errors);
             Assert.Contains("SQLite Database filepath invalid", errors);
         }

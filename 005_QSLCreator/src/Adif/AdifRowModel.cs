@@ -64,8 +64,7 @@ namespace QslCreator.Adif
             set
             {
                 _currentAdifRow = value;
-                // The raised name starts with an upper-case C.
-                RaisePropertyChanged("CurrentAdifRow");
+                RaisePropertyChanged("currentAdifRow");
             }
         }
     }

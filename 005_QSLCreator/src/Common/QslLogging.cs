@@ -33,10 +33,11 @@ namespace QslCreator.Common
         private string GetOrCreateFilePath()
         {
             string dateYYYYMMdd = DateTime.Now.ToString("yyyy-MM-dd");
-            string filePath = @"c:\";
-            // The name is QSLLOG_ followed by the date as yyyy-MM-dd and ".log", placed at the
-            // root of C:.
-            string fullPath = filePath + @"QSLLOG_" + dateYYYYMMdd + ".log";
+            string filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "QslCreator");
+            Directory.CreateDirectory(filePath);
+            // The name is QSLLOG_ followed by the date as yyyy-MM-dd and ".log", placed in the
+            // user's QslCreator folder beside QslCreator.log.
+            string fullPath = Path.Combine(filePath, @"QSLLOG_" + dateYYYYMMdd + ".log");
 
             return fullPath;
         }
@@ -47,7 +48,7 @@ namespace QslCreator.Common
             // AppendText creates the file if it does not exist.
             using (StreamWriter sw = File.AppendText(CurrentFilePath))
             {
-                sw.WriteLineAsync(logData);
+                sw.WriteLine(logData);
             }
         }
     }

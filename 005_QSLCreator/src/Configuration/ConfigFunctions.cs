@@ -229,7 +229,7 @@ namespace QslCreator.Configuration
         /// <summary>
         /// Runs each check in turn and collects one message per result. Every failed check in this
         /// method clears isValid, except the unknown source type, invalid image dimensions and
-        /// failed SMTP login, which are only reported.
+        /// failed SMTP login, which are only reported; a check that throws clears it too.
         /// </summary>
         public static ConfigStatus IsConfigValid()
         {
@@ -384,7 +384,9 @@ namespace QslCreator.Configuration
                             }
                             else
                             {
-                                statusMsgs.Add(new ConfigStatusMessage("Valid jpg image", false, false));
+                                retVal.isValid = false;
+                                statusMsgs.Add(new ConfigStatusMessage("Is not a jpg image", true, false));
+                                log.Error("File " + filePart + " is not a jpg image");
                             }
                         }
                     }
@@ -445,7 +447,9 @@ namespace QslCreator.Configuration
             }
             catch (Exception ex)
             {
-                // An exception ends the checks early. isValid keeps whatever value it had reached.
+                // An exception ends the checks early, so the remaining ones count as failed.
+                retVal.isValid = false;
+                statusMsgs.Add(new ConfigStatusMessage("Check aborted: " + ex.Message, true, false));
                 log.Error("Exception in ConfigStatus Check");
                 log.Error(ex.Message);
                 log.Error(ex.StackTrace);

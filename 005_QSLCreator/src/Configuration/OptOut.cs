@@ -52,14 +52,14 @@ namespace QslCreator.Configuration
                 msg = msg.Substring(0, msg.Length - 1);
             }
 
-            if (checkPostfix.Equals(","))
+            if (checkPostfix.Equals(",") && msg.Length > 0)
             {
                 msg = msg.Substring(1, msg.Length - 1);
             }
 
-            // An entry matches when it contains the upper-cased callsign anywhere, so an entry
-            // "DL1ABC" also skips "DL1AB".
-            string callsignCompare = msg.Split(',').ToList<string>().Where<string>((x) => x.Contains(callsign.ToUpper())).FirstOrDefault<string>();
+            // An entry matches when, without its surrounding spaces, it is the upper-cased
+            // callsign, so an entry "DL1ABC" does not skip "DL1AB".
+            string callsignCompare = msg.Split(',').ToList<string>().Where<string>((x) => x.Trim().Equals(callsign.ToUpper())).FirstOrDefault<string>();
             if (callsignCompare != null)
             {
                 retVal = true;

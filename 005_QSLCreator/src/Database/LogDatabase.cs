@@ -383,7 +383,8 @@ namespace QslCreator.Database
                 using (_sqlite_connection = new SQLiteConnection(_connString))
                 {
                     _sqlite_connection.Open();
-                    var reader = new SQLiteCommand(query, _sqlite_connection).ExecuteReader();
+                    using var command = new SQLiteCommand(query, _sqlite_connection);
+                    using var reader = command.ExecuteReader();
                     if ((reader != null) && (reader.HasRows))
                     {
                         while (reader.Read())
@@ -428,7 +429,8 @@ namespace QslCreator.Database
                 using (_sqlite_connection = new SQLiteConnection(_connString))
                 {
                     _sqlite_connection.Open();
-                    var reader = new SQLiteCommand(query, _sqlite_connection).ExecuteReader();
+                    using var command = new SQLiteCommand(query, _sqlite_connection);
+                    using var reader = command.ExecuteReader();
                     if ((reader != null) && (reader.HasRows))
                     {
                         while (reader.Read())
@@ -510,7 +512,7 @@ namespace QslCreator.Database
                 if (!String.IsNullOrEmpty(updateJSON))
                 {
                     _sqlite_connection.Open();
-                    var cmd = new SQLiteCommand(LOG4OM_SQLite_UpdateStatusByID + "@json " + LOG4OM_SQLite_PrimaryKey + "@id ", _sqlite_connection);
+                    using var cmd = new SQLiteCommand(LOG4OM_SQLite_UpdateStatusByID + "@json " + LOG4OM_SQLite_PrimaryKey + "@id ", _sqlite_connection);
                     cmd.Parameters.AddWithValue("@json", updateJSON);
                     cmd.Parameters.AddWithValue("@id", key.ID);
                     rc = cmd.ExecuteNonQuery();
@@ -536,9 +538,9 @@ namespace QslCreator.Database
                 using (_sqlite_connection = new SQLiteConnection(_connString))
                 {
                     _sqlite_connection.Open();
-                    var cmd = new SQLiteCommand(rStr, _sqlite_connection);
+                    using var cmd = new SQLiteCommand(rStr, _sqlite_connection);
                     cmd.Parameters.AddWithValue("@id", qsoID);
-                    var reader = cmd.ExecuteReader();
+                    using var reader = cmd.ExecuteReader();
                     if ((reader != null) && (reader.HasRows))
                     {
                         while (reader.Read())
@@ -588,12 +590,12 @@ namespace QslCreator.Database
                 using (_sqlite_connection = new SQLiteConnection(_connString))
                 {
                     _sqlite_connection.Open();
-                    var cmd = new SQLiteCommand(query, _sqlite_connection);
+                    using var cmd = new SQLiteCommand(query, _sqlite_connection);
                     foreach (var parameter in parameters)
                     {
                         cmd.Parameters.AddWithValue(parameter.Key, parameter.Value);
                     }
-                    var reader = cmd.ExecuteReader();
+                    using var reader = cmd.ExecuteReader();
                     if ((reader != null) && (reader.HasRows))
                     {
                         while (reader.Read())
@@ -631,7 +633,7 @@ namespace QslCreator.Database
             {
                 _sqlite_connection.Open();
                 // Both values go in as named parameters, matched on qsoid only.
-                var cmd = new SQLiteCommand(LOG4OM_SQLite_UpdateEmailByID + "@email " + LOG4OM_SQLite_PrimaryKey + "@id ", _sqlite_connection);
+                using var cmd = new SQLiteCommand(LOG4OM_SQLite_UpdateEmailByID + "@email " + LOG4OM_SQLite_PrimaryKey + "@id ", _sqlite_connection);
                 cmd.Parameters.AddWithValue("@email", data.REF);
                 cmd.Parameters.AddWithValue("@id", data.ID);
                 rc = cmd.ExecuteNonQuery();
@@ -656,7 +658,7 @@ namespace QslCreator.Database
             using (_sqlite_connection = new SQLiteConnection(_connString))
             {
                 _sqlite_connection.Open();
-                var cmd = new SQLiteCommand(LOG4OM_SQLite_UpdateNameByID + "@name " + LOG4OM_SQLite_PrimaryKey + "@id", _sqlite_connection);
+                using var cmd = new SQLiteCommand(LOG4OM_SQLite_UpdateNameByID + "@name " + LOG4OM_SQLite_PrimaryKey + "@id", _sqlite_connection);
                 cmd.Parameters.AddWithValue("@name", data.REF);
                 cmd.Parameters.AddWithValue("@id", data.ID);
                 rc = cmd.ExecuteNonQuery();
@@ -685,7 +687,8 @@ namespace QslCreator.Database
                 using (_sqlite_connection = new SQLiteConnection(_connString))
                 {
                     _sqlite_connection.Open();
-                    var reader = new SQLiteCommand(query, _sqlite_connection).ExecuteReader();
+                    using var command = new SQLiteCommand(query, _sqlite_connection);
+                    using var reader = command.ExecuteReader();
                     if ((reader != null) && (reader.HasRows))
                     {
                         SendUpdate("Access QRZ");
@@ -749,7 +752,8 @@ namespace QslCreator.Database
                 using (_sqlite_connection = new SQLiteConnection(_connString))
                 {
                     _sqlite_connection.Open();
-                    var reader = new SQLiteCommand(query, _sqlite_connection).ExecuteReader();
+                    using var command = new SQLiteCommand(query, _sqlite_connection);
+                    using var reader = command.ExecuteReader();
                     if ((reader != null) && (reader.HasRows))
                     {
                         SendUpdate("Access QRZ");
@@ -809,7 +813,7 @@ namespace QslCreator.Database
                 // Matches on both halves of the DXQSL key. The via column is always set to 'E'
                 // together with the status.
                 _sqlite_connection.Open();
-                var cmd = new SQLiteCommand(SQL_SQLite_UpdateStatusByID + "@status, COL_QSL_SENT_VIA ='E' " + SQL_SQLite_PrimaryKey1 + "@ts " + SQL_SQLite_PrimaryKey2 + "@call", _sqlite_connection);
+                using var cmd = new SQLiteCommand(SQL_SQLite_UpdateStatusByID + "@status, COL_QSL_SENT_VIA ='E' " + SQL_SQLite_PrimaryKey1 + "@ts " + SQL_SQLite_PrimaryKey2 + "@call", _sqlite_connection);
                 cmd.Parameters.AddWithValue("@status", status);
                 cmd.Parameters.AddWithValue("@ts", key.ID);
                 cmd.Parameters.AddWithValue("@call", key.REF);
@@ -835,7 +839,7 @@ namespace QslCreator.Database
             using (_sqlite_connection = new SQLiteConnection(_connString))
             {
                 _sqlite_connection.Open();
-                var cmd = new SQLiteCommand(SQL_SQLite_UpdateStatusByEmail + "@email " + SQL_SQLite_PrimaryKey1 + "@ts " + SQL_SQLite_PrimaryKey2 + "@call", _sqlite_connection);
+                using var cmd = new SQLiteCommand(SQL_SQLite_UpdateStatusByEmail + "@email " + SQL_SQLite_PrimaryKey1 + "@ts " + SQL_SQLite_PrimaryKey2 + "@call", _sqlite_connection);
                 cmd.Parameters.AddWithValue("@email", email);
                 cmd.Parameters.AddWithValue("@ts", key.ID);
                 cmd.Parameters.AddWithValue("@call", key.REF);
@@ -861,7 +865,7 @@ namespace QslCreator.Database
             using (_sqlite_connection = new SQLiteConnection(_connString))
             {
                 _sqlite_connection.Open();
-                var cmd = new SQLiteCommand("UPDATE DXLOG SET Name =@name WHERE DXLOG.TS =@ts AND DXLOG.CALL =@call", _sqlite_connection);
+                using var cmd = new SQLiteCommand("UPDATE DXLOG SET Name =@name WHERE DXLOG.TS =@ts AND DXLOG.CALL =@call", _sqlite_connection);
                 cmd.Parameters.AddWithValue("@name", fullname);
                 cmd.Parameters.AddWithValue("@ts", key.ID);
                 cmd.Parameters.AddWithValue("@call", key.REF);
@@ -893,7 +897,8 @@ namespace QslCreator.Database
                 using (_sqlite_connection = new SQLiteConnection(_connString))
                 {
                     _sqlite_connection.Open();
-                    var reader = new SQLiteCommand(query, _sqlite_connection).ExecuteReader();
+                    using var command = new SQLiteCommand(query, _sqlite_connection);
+                    using var reader = command.ExecuteReader();
                     if ((reader != null) && (reader.HasRows))
                     {
                         SendUpdate("Access QRZ");
@@ -959,7 +964,8 @@ namespace QslCreator.Database
                 using (_sqlite_connection = new SQLiteConnection(_connString))
                 {
                     _sqlite_connection.Open();
-                    var reader = new SQLiteCommand(query, _sqlite_connection).ExecuteReader();
+                    using var command = new SQLiteCommand(query, _sqlite_connection);
+                    using var reader = command.ExecuteReader();
                     if ((reader != null) && (reader.HasRows))
                     {
                         SendUpdate("Access QRZ");
@@ -1105,7 +1111,8 @@ namespace QslCreator.Database
                 using (_sqlite_connection = new SQLiteConnection(_connString))
                 {
                     _sqlite_connection.Open();
-                    var reader = new SQLiteCommand(SQLite_CheckTable, _sqlite_connection).ExecuteReader();
+                    using var command = new SQLiteCommand(SQLite_CheckTable, _sqlite_connection);
+                    using var reader = command.ExecuteReader();
                     if ((reader != null) && (reader.HasRows))
                     {
                         rc = true;
@@ -1140,7 +1147,8 @@ namespace QslCreator.Database
                 using (_sqlite_connection = new SQLiteConnection(_connString))
                 {
                     _sqlite_connection.Open();
-                    var reader = new SQLiteCommand(SQLite_CheckView, _sqlite_connection).ExecuteReader();
+                    using var command = new SQLiteCommand(SQLite_CheckView, _sqlite_connection);
+                    using var reader = command.ExecuteReader();
                     if ((reader != null) && (reader.HasRows))
                     {
                         rc = true;
@@ -1179,9 +1187,9 @@ namespace QslCreator.Database
                 {
                     _sqlite_connection = new SQLiteConnection(_connString);
                     _sqlite_connection.Open();
-                    new SQLiteCommand(SQLite_Create_DXQSL_Table, _sqlite_connection).ExecuteNonQuery();
-                    new SQLiteCommand(SQLite_Create_Index1, _sqlite_connection).ExecuteNonQuery();
-                    new SQLiteCommand(SQLite_Create_Index2, _sqlite_connection).ExecuteNonQuery();
+                    using (var command = new SQLiteCommand(SQLite_Create_DXQSL_Table, _sqlite_connection)) command.ExecuteNonQuery();
+                    using (var command = new SQLiteCommand(SQLite_Create_Index1, _sqlite_connection)) command.ExecuteNonQuery();
+                    using (var command = new SQLiteCommand(SQLite_Create_Index2, _sqlite_connection)) command.ExecuteNonQuery();
                     _sqlite_connection.Close();
                 }
 
@@ -1191,7 +1199,7 @@ namespace QslCreator.Database
                 {
                     _sqlite_connection = new SQLiteConnection(_connString);
                     _sqlite_connection.Open();
-                    new SQLiteCommand(SQLite_Create_View1, _sqlite_connection).ExecuteNonQuery();
+                    using (var command = new SQLiteCommand(SQLite_Create_View1, _sqlite_connection)) command.ExecuteNonQuery();
                     _sqlite_connection.Close();
                 }
 
@@ -1223,7 +1231,8 @@ namespace QslCreator.Database
                 using (_sqlite_connection = new SQLiteConnection(_connString))
                 {
                     _sqlite_connection.Open();
-                    var reader = new SQLiteCommand(SQLite_NonSyncQSO, _sqlite_connection).ExecuteReader();
+                    using var command = new SQLiteCommand(SQLite_NonSyncQSO, _sqlite_connection);
+                    using var reader = command.ExecuteReader();
                     if ((reader != null) && (reader.HasRows))
                     {
                         while (reader.Read())
@@ -1262,7 +1271,7 @@ namespace QslCreator.Database
 
             try
             {
-                var cmd = new SQLiteCommand(insertString, _sqlite_connection);
+                using var cmd = new SQLiteCommand(insertString, _sqlite_connection);
                 // The timestamp is stored as text "yyyy-MM-dd HH:mm:ss". Every later match on
                 // DXQSL.TS builds its key with this same format; a different format would match no
                 // row.
@@ -1317,7 +1326,8 @@ namespace QslCreator.Database
                 {
                     _sqlite_connection.Open();
 
-                    var reader = new SQLiteCommand(SQLSTR, _sqlite_connection).ExecuteReader();
+                    using var command = new SQLiteCommand(SQLSTR, _sqlite_connection);
+                    using var reader = command.ExecuteReader();
 
                     if ((reader != null) && (reader.HasRows))
                     {
@@ -1464,7 +1474,8 @@ namespace QslCreator.Database
                 {
                     _sqlite_connection.Open();
 
-                    var reader = new SQLiteCommand(SQLSTR, _sqlite_connection).ExecuteReader();
+                    using var command = new SQLiteCommand(SQLSTR, _sqlite_connection);
+                    using var reader = command.ExecuteReader();
 
                     if ((reader != null) && (reader.HasRows))
                     {

@@ -62,17 +62,19 @@ namespace QSLCreator.Graphics
 
             try
             {
-                Bitmap image1 = new Bitmap(srcImage);
+                // The using declarations release every GDI object when the try block ends, by an
+                // exception too.
+                using Bitmap image1 = new Bitmap(srcImage);
                 // At a fixed 300 DPI, point sizes map to the same pixel size on every background;
                 // a 16 pt call sign is about 67 px tall (16 / 72 * 300).
                 image1.SetResolution(300, 300);
-                System.Drawing.Graphics gr = System.Drawing.Graphics.FromImage(image1);
+                using System.Drawing.Graphics gr = System.Drawing.Graphics.FromImage(image1);
                 gr.SmoothingMode = SmoothingMode.AntiAlias;
-                Font drawFont = new Font("Arial", 16, FontStyle.Bold);
-                Font drawFontTO_FROM = new Font("Arial", 10, FontStyle.Bold);
-                Font drawFontList = new Font("Arial", 8, FontStyle.Regular);
-                Font drawFontOthers = new Font("Arial", 6, FontStyle.Regular);
-                SolidBrush drawBrush = new SolidBrush(Color.White);
+                using Font drawFont = new Font("Arial", 16, FontStyle.Bold);
+                using Font drawFontTO_FROM = new Font("Arial", 10, FontStyle.Bold);
+                using Font drawFontList = new Font("Arial", 8, FontStyle.Regular);
+                using Font drawFontOthers = new Font("Arial", 6, FontStyle.Regular);
+                SolidBrush drawBrush;
 
                 // Colours not listed fall back to white.
                 switch (_config.QslCardTextColor)
@@ -104,6 +106,7 @@ namespace QSLCreator.Graphics
                         drawBrush = new SolidBrush(Color.White);
                         break;
                 }
+                using SolidBrush brushInUse = drawBrush;
 
                 // The layout is shifted in pixels: the right column's labels sit at x 680 and its
                 // values at x 855. Rows run from y 990 to 1240, so a smaller background clips the
@@ -253,7 +256,7 @@ namespace QSLCreator.Graphics
                 }
                 // Copying to a new Bitmap and disposing the one loaded from disk releases the lock
                 // GDI+ holds on the background file before the card is saved.
-                Bitmap original = new Bitmap(image1);
+                using Bitmap original = new Bitmap(image1);
                 image1.Dispose();
                 original.Save(target, ImageFormat.Jpeg);
                 gr.Dispose();

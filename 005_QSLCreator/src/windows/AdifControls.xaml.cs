@@ -106,7 +106,7 @@ namespace QslCreator.windows
                     _config.AdifTarget = filePath;
                     ConfigFunctions.UpdateConfig(_config);
                 }
-                TargetSet = true;
+                TargetSet = !SelectedtargetPath.Content.Equals("");
                 ExecuteScreenLogic();
             }
         }
@@ -160,6 +160,8 @@ namespace QslCreator.windows
                 var t = new Thread(() =>
                 {
                     ProcAdif.DoProcess(ToProcessConfig);
+                    Analyzed = true;
+                    Dispatcher.Invoke(() => ExecuteScreenLogic());
                 });
 
                 // The apartment state must be set before Start; calling it afterwards throws.
@@ -167,9 +169,9 @@ namespace QslCreator.windows
 
                 t.Start();
 
-                // Set as soon as the thread starts, so "Analyzed" means an analysis was started,
-                // not that it finished.
-                Analyzed = true;
+                // Set by the thread once the rows are read, so Process, Select and Create QSLs
+                // stay off while it fills them.
+                Analyzed = false;
             }
             else
             {

@@ -49,11 +49,13 @@ namespace QslCreator.windows
             string fullpath = "";
            try
            {
-                // Exceptions from image creation are dropped. The preview changes only when the
-                // returned path names an existing file.
+                // The preview changes only when the returned path names an existing file.
                 fullpath = eQSL.Create_eQSL(card);
             }
-            catch (Exception) {
+            catch (Exception ex) {
+                log.Error("Exception in GenerateExmaple_Click");
+                log.Error(ex.Message);
+                log.Error(ex.StackTrace);
             }
 
             
@@ -66,6 +68,10 @@ namespace QslCreator.windows
 				logo.UriSource = new Uri(fullpath);
 				logo.EndInit();
                 ExampleImageBox.Source = logo;
+            }
+            else
+            {
+                MessageBox.Show("The example card could not be created, check the log", "QSL Example", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 

@@ -96,9 +96,8 @@ namespace QslCreator.windows
             Process fileopen = new Process();
             fileopen.StartInfo = new ProcessStartInfo() { UseShellExecute = true, FileName = loglocationpath.Content.ToString() };
             fileopen.Start();
-            // WaitForExit runs on the UI thread, so this window stays unresponsive until the
-            // opened program exits.
-            fileopen.WaitForExit();
+            // Not waited for: the window stays usable while the log is open; only the handle goes.
+            fileopen.Dispose();
         }
 
         private void Open_SentLog_Click(object sender, RoutedEventArgs e)
@@ -106,7 +105,7 @@ namespace QslCreator.windows
             Process fileopen = new Process();
             fileopen.StartInfo = new ProcessStartInfo() { UseShellExecute = true, FileName = Sentloglocationpath.Content.ToString() };
             fileopen.Start();
-            fileopen.WaitForExit();
+            fileopen.Dispose();
         }
     }
 }

@@ -369,7 +369,7 @@ namespace QslCreator.windows
         {
             // The stamp has one-second resolution, so two saves within the same second produce the
             // same file name.
-            return "AutoSaved_Config_"+DateTime.Now.ToString("yyyyddMM_HHmmss")+"_.qsl_saveconfig";
+            return "AutoSaved_Config_"+DateTime.Now.ToString("yyyyMMdd_HHmmss")+"_.qsl_saveconfig";
         }
 
         private void TestQrz_Click(object sender, RoutedEventArgs e)
@@ -637,8 +637,8 @@ namespace QslCreator.windows
             logFileView.StartInfo.UseShellExecute = true;
             logFileView.StartInfo.FileName = logFile;
             logFileView.Start();
-            // WaitForExit keeps this window unresponsive until the viewer process ends.
-            logFileView.WaitForExit();
+            // Not waited for: the window stays usable while the viewer runs; only the handle goes.
+            logFileView.Dispose();
         }
 
         private void SelectBasePath_Click(object sender, RoutedEventArgs e)
